@@ -5,6 +5,7 @@ using UnityEngine.UI;
 public class startScreen : MonoBehaviour
 {
     public Camera maincamera;
+    public GameObject infoScreen;
 
     void Start()
     {
@@ -25,6 +26,7 @@ public class startScreen : MonoBehaviour
 
     public void ShowInfo()
     {
+        infoScreen.SetActive(!infoScreen.activeSelf);
     }
 
     public void OnExit()
