@@ -163,7 +163,7 @@ public static class Player
     }
 
     static string Shown(GameObject g) => g.activeSelf ? "shows" : "hidden";
-    static string Text(Text t) => t.text == "" ? "-" : t.text;
+    static string Dash(string s) => s == "" ? "-" : s;
 
     public static string Status()
     {
@@ -176,11 +176,11 @@ public static class Player
             var view = camera.transform.position;
             var ahead = generator.objects.Select(o => o.transform.position).Where(o => o.x > x && o.x < view.x + camera.orthographicSize * camera.aspect
                 && o.y > view.y - camera.orthographicSize).Select(o => o.x).OrderBy(ox => ox);
-            screen = "game | " + screen + $"dino {x:0.00} {dino.transform.position.y:0.00} | score {Text(dino.scoreDisplay)} | info {Text(dino.infoDisplay)} | "
-                + $"hi {Text(dino.hiScoreDisplay)} | pause {Shown(dino.pauseScreen)} | game over {Shown(dino.gameoverScreen)} | "
-                + "obstacles " + (ahead.Any() ? string.Join(" ", ahead.Select(ox => ox.ToString("0.00"))) : "-");
+            screen = "game | " + screen + $"dino {x:0.00} {dino.transform.position.y:0.00} | score {Dash(dino.scoreDisplay.text)} | info {Dash(dino.infoDisplay.text)} | "
+                + $"hi {Dash(dino.hiScoreDisplay.text)} | pause {Shown(dino.pauseScreen)} | game over {Shown(dino.gameoverScreen)} | "
+                + "obstacles " + Dash(string.Join(" ", ahead.Select(ox => ox.ToString("0.00"))));
         }
-        var sounds = AudioSource.played.Count > 0 ? string.Join(" ", AudioSource.played) : "-";
+        var sounds = Dash(string.Join(" ", AudioSource.played));
         AudioSource.played.Clear();
         return screen + " | sounds " + sounds;
     }
