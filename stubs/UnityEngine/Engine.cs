@@ -2,6 +2,7 @@
 // with Time, Input, Application, QualitySettings and Screen. The host calls Frame, Send and Reset.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -23,14 +24,10 @@ public static class Engine
         return objects.FindAll(g => g.active);
     }
 
-    static List<MonoBehaviour> Behaviours()
-    {
-        var list = new List<MonoBehaviour>();
-        foreach (var g in Live())
-            foreach (var c in g.components)
-                if (c is MonoBehaviour b) list.Add(b);
-        return list;
-    }
+    /// <summary>The components of the live, active objects.</summary>
+    internal static IEnumerable<Component> Components() => Live().SelectMany(g => g.components);
+
+    static List<MonoBehaviour> Behaviours() => Components().OfType<MonoBehaviour>().ToList();
 
     static bool Ready(MonoBehaviour b) => b.alive && b.gameObject.active && b.enabled;
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine;
 
@@ -35,13 +36,7 @@ public class Object
     public static void Destroy(Object obj) { if (obj is GameObject g) g.destroyed = true; }
     public static void DontDestroyOnLoad(Object target) { if (target is GameObject g) g.kept = true; }
 
-    public static Object FindObjectOfType(Type type)
-    {
-        foreach (var g in Engine.Live())
-            foreach (var c in g.components)
-                if (type.IsInstanceOfType(c)) return c;
-        return null;
-    }
+    public static Object FindObjectOfType(Type type) => Engine.Components().FirstOrDefault(type.IsInstanceOfType);
 }
 
 public class GameObject : Object

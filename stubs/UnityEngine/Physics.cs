@@ -1,5 +1,6 @@
 // A stand-in for the Unity engine, not Unity's code: vectors, maths and a plain 2D physics of boxes.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine;
 
@@ -39,15 +40,8 @@ public class Rigidbody2D : Component
 
     internal static void Step(float dt)
     {
-        var boxes = new List<BoxCollider2D>();
-        var bodies = new List<Rigidbody2D>();
-        foreach (var g in Engine.Live())
-            foreach (var c in g.components)
-            {
-                if (c is BoxCollider2D box) boxes.Add(box);
-                if (c is Rigidbody2D body) bodies.Add(body);
-            }
-        foreach (var body in bodies) body.Move(dt, boxes);
+        var boxes = Engine.Components().OfType<BoxCollider2D>().ToList();
+        foreach (var body in Engine.Components().OfType<Rigidbody2D>().ToList()) body.Move(dt, boxes);
     }
 
     /// <summary>
