@@ -1,4 +1,4 @@
-// One test a job, through the example's scene builders and the stand-in's frame loop.
+// Plays the game through the example's scene builders and the stand-in's frame loop.
 using System;
 using System.IO;
 using System.Linq;
